@@ -173,6 +173,7 @@ public class CharacterMovement : MonoBehaviour
 
             dof = cameraHolder.GetComponentInChildren<UnityStandardAssets.ImageEffects.DepthOfField>();
             dof.focalTransform = ec.transform;
+            StartCoroutine("moveCameraToHome");
 
             Camera cam = cameraHolder.GetComponentInChildren<Camera>();
             originalCameraFOV = cam.fieldOfView;
@@ -974,7 +975,7 @@ public class CharacterMovement : MonoBehaviour
         endPictureBtn = GameObject.FindGameObjectWithTag("EndPictureButton").GetComponent<Button>();
         endPictureBtn.onClick.AddListener(() =>
         {
-            videoThumbAction();
+            StartCoroutine(gameCam.shareImage());
         });
 
         pauseScreen.SetActive(false);

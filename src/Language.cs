@@ -1,0 +1,13 @@
+public enum Language {
+	English,
+	Chinese,
+	Russian,
+	French,
+	German,
+	Italian,
+	Korean,
+	Spanish,
+	Portuguese,
+	Thai,
+	Vietnamese
+}
