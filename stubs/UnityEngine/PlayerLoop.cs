@@ -52,7 +52,7 @@ namespace UnityEngine
             building = true;
             try { scenes[sceneIndex].build(); }
             finally { building = false; }
-            foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToArray()) Wake(g);
+            Wake(objects);
         }
 
         internal static IEnumerable<GameObject> Active() => objects.Where(g => g.activeInHierarchy).ToArray();
@@ -61,11 +61,13 @@ namespace UnityEngine
             Active().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled && b.awake).ToArray();
 
         /// <summary>Awake (the first time) and OnEnable for each behaviour in the object's active hierarchy, in creation order.</summary>
-        internal static void Wake(GameObject root)
+        internal static void Wake(GameObject root) => Wake(root.transform.Tree().Select(t => t.gameObject));
+
+        static void Wake(IEnumerable<GameObject> made)
         {
-            foreach (Transform t in root.transform.Tree().Where(t => t.gameObject.activeInHierarchy).OrderBy(t => objects.IndexOf(t.gameObject)))
-                foreach (MonoBehaviour b in t.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                    Wake(b);
+            foreach (GameObject g in made.OrderBy(objects.IndexOf).ToArray())
+                if (g.activeInHierarchy)
+                    foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToArray()) Wake(b);
         }
 
         internal static void Wake(MonoBehaviour b)
@@ -137,13 +139,13 @@ namespace UnityEngine
                 if (o is GameObject g)
                 {
                     foreach (Transform t in g.transform.Tree()) t.gameObject.destroyed = true;
-                    objects.RemoveAll(x => x.destroyed);
                     g.transform.SetParent(null);
-                    StopInactive();
                 }
                 else if (o is Component c) c.gameObject.components.Remove(c);
             }
             destroyed.Clear();
+            objects.RemoveAll(x => x.destroyed);
+            StopInactive();
             coroutines.RemoveAll(c => c.done);
             Input.keyDown = null;
             Input.touches = new Touch[0];
