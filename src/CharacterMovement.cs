@@ -94,11 +94,13 @@ public class CharacterMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Draws a full-screen overlay on every GUI pass, for the original runner only, so clones never
+    /// Draws a full-screen overlay on each repaint, for the original runner only, so clones never
     /// stack a second one. fadeAlpha starts at 1, fully black.
     /// </summary>
     void OnGUI()
     {
+        // OnGUI runs for several events a frame; the fades step once, on the repaint.
+        if (Event.current.type != EventType.Repaint) return;
         if (!isClone)
         {
             if (!switchingScenes)
@@ -116,7 +118,7 @@ public class CharacterMovement : MonoBehaviour
             else
             {
                 // if we are trying to switch scenes
-                if (fadeAlpha < 1 && !audioFadeOnly && musicActive == 0)
+                if (fadeAlpha < 1 && !audioFadeOnly)
                 {
                     // Fading out from a clear screen takes 2.5 real seconds.
                     fadeAlpha += 0.4f * Time.unscaledDeltaTime;
@@ -883,6 +885,7 @@ public class CharacterMovement : MonoBehaviour
         yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(1.5f));
         Time.fixedDeltaTime = originalFixedDeltaTime;
         Time.maximumDeltaTime = originalMaximumDeltaTime;
+        Time.timeScale = 1;
         ApplicationModel.loadMenuSelect = true;
         SceneManager.LoadScene("MainMenu");
         yield return true;
@@ -933,7 +936,8 @@ public class CharacterMovement : MonoBehaviour
         GameObject modHolder = GameObject.Find("EventSystem");
         modHolder.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
         // FindGameObjectWithTag only finds active objects, so the screens holding the buttons are
-        // switched on for the lookups and off again afterwards.
+        // switched on for the lookups and off again afterwards; a clone, made mid-run, leaves the
+        // game overlay on.
         pauseScreen.SetActive(true);
         gameOverlayScreen.SetActive(true);
         endScreen.SetActive(true);
@@ -979,7 +983,7 @@ public class CharacterMovement : MonoBehaviour
         });
 
         pauseScreen.SetActive(false);
-        gameOverlayScreen.SetActive(false);
+        gameOverlayScreen.SetActive(isClone);
         endScreen.SetActive(false);
     }
 

@@ -42,6 +42,13 @@ public class EveryplayThumbnailSprite : MonoBehaviour
         Debug.Log("Awake!");
     }
 
+    void OnDestroy()
+    {
+        Everyplay.ThumbnailTextureReady -= ThumbnailTextureReady;
+        Everyplay.RecordingStarted -= RecordingStarted;
+        Everyplay.RecordingStopped -= RecordingStopped;
+    }
+
     void RecordingStarted()
     {
         // Clears the previous preview while a new recording runs.
@@ -54,6 +61,8 @@ public class EveryplayThumbnailSprite : MonoBehaviour
     void ThumbnailTextureReady(Texture2D texture, bool portrait)
     {
         if (texture == myThumbnailTexture) {
+            thumbnailReady = true;
+            UpdateSprite();
         }
     }
 
@@ -68,16 +77,17 @@ public class EveryplayThumbnailSprite : MonoBehaviour
         yield return new WaitForSeconds(1f);
         // Request a new thumbnail
         Everyplay.TakeThumbnail();
-
-        UpdateSprite();
     }
 
     void UpdateSprite()
     {
-        // Rotate texture
+        // Rotate texture, once for each thumbnail delivered
         Color32[] pixels = myThumbnailTexture.GetPixels32();
-        pixels = RotateMatrix(pixels, myThumbnailTexture.width);
+        if (thumbnailReady)
+            pixels = RotateMatrix(pixels, myThumbnailTexture.width);
+        thumbnailReady = false;
         myThumbnailTexture.SetPixels32(pixels);
+        myThumbnailTexture.Apply();
         
         // Create sprite
         myThumbnailSprite = Sprite.Create(myThumbnailTexture, new Rect(0, 0, thumbnailWidth, thumbnailHeight), Vector2.zero);

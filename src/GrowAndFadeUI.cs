@@ -12,6 +12,8 @@ public class GrowAndFadeUI : MonoBehaviour
    	// Use this for initialization
 	void Start ()
 	{
+	    // OnEnable has already started the loop; restart it so only one runs.
+	    StopCoroutine("kickThingsOff");
 	    StartCoroutine("kickThingsOff");
 	}
 

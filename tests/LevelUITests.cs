@@ -43,13 +43,14 @@ public class LevelUITests
     }
 
     [Fact]
-    public void RecordingClearsTheThumbnailThenShowsOneTurnedAQuarter()
+    public void RecordingClearsTheThumbnailThenShowsEachOneTurnedAQuarterOnce()
     {
-        Scene("Level1", "wait 0.1");
+        Scene("Level1", "scene Level1", "wait 0.1");
         Image image = Panel.screenshotHolder.GetComponent<Image>();
         image.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
         Run("record");
         Assert.Null(image.sprite);
+        Assert.Single(printed.ToString().Split('\n'), line => line.Trim() == "Recording Started");
         Run("wait 1");
         Texture2D texture = image.sprite.texture;
         Assert.Equal(1080, texture.width);
@@ -60,6 +61,8 @@ public class LevelUITests
         Sprite before = image.sprite;
         Run("stop");
         Assert.NotSame(before, image.sprite);
+        Assert.Equal(1, texture.GetPixels32()[0].r);
+        Run("record", "wait 1");
         pixels = texture.GetPixels32();
         Assert.Equal(1, pixels[1079].r);
         Assert.Equal(2, pixels[0].r);

@@ -126,7 +126,8 @@ public class RunnerTests
     [Fact]
     public void SplitMakesACloneThirtyDegreesApartThatTurnsTheOtherWayAndDiesOnAFall()
     {
-        Scene("Level1", "space", "wait 1", "enter SplitZone");
+        Scene("Level1", "space", "wait 1", "enter SplitZone", "wait 0.1");
+        Assert.True(UI.gameOverlayScreen.activeSelf);
         Transform original = Runner;
         Transform clone = GameObject.FindGameObjectsWithTag("Player").Single(r => r.transform != original).transform;
         Assert.Equal(30, Math.Acos(Vector3Dot(original.forward, clone.forward)) * 180 / Math.PI, 1);
@@ -227,6 +228,7 @@ public class RunnerTests
         Assert.Equal(scene == "MainMenu", UI.loadScreen.activeSelf);
         Run("wait 1");
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
         Assert.Equal(scene == "MainMenu", ApplicationModel.loadMenuSelect);
         if (scene == "Level1") Near(Vector3.zero, Runner.position);
     }

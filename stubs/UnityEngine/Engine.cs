@@ -50,6 +50,15 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture2D image) { }
     }
 
+    public enum EventType { Layout, Repaint }
+
+    /// <summary>The GUI event being handled: each frame the player loop sends a layout, then a repaint.</summary>
+    public class Event
+    {
+        public static Event current { get; internal set; }
+        public EventType type { get; internal set; }
+    }
+
     /// <summary>Lives in memory for the run.</summary>
     public static class PlayerPrefs
     {
@@ -181,6 +190,9 @@ namespace UnityEngine
 
         public Color32[] GetPixels32() => (Color32[])pixels.Clone();
         public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
+
+        /// <summary>There is no GPU copy to upload to.</summary>
+        public void Apply() { }
     }
 
     public class Sprite : Object

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's player loop, scene loading and coroutines, driven by the host (the
 // example program or the tests): no renderer, no physics integration. Each Frame is 1/60 s of simulated
 // time: Start for new behaviours, FixedUpdate steps for the scaled time that passed, Update, coroutines,
-// OnGUI, OnPostRender on cameras, end-of-frame coroutines, then destroys and a pending scene load.
+// OnGUI (a layout, then a repaint), OnPostRender on cameras, end-of-frame coroutines, then destroys (with
+// OnDestroy) and a pending scene load.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,7 +45,7 @@ namespace UnityEngine
         static void Load()
         {
             if (pendingScene < 0) return;
-            foreach (GameObject g in objects) g.destroyed = true;
+            foreach (GameObject g in objects) Destroyed(g);
             objects.Clear();
             coroutines.Clear();
             sceneIndex = pendingScene;
@@ -53,6 +54,13 @@ namespace UnityEngine
             try { scenes[sceneIndex].build(); }
             finally { building = false; }
             Wake(objects);
+        }
+
+        /// <summary>Marks the object destroyed and calls OnDestroy on its behaviours that woke.</summary>
+        static void Destroyed(GameObject g)
+        {
+            g.destroyed = true;
+            foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().Where(b => b.awake)) b.Call("OnDestroy");
         }
 
         internal static IEnumerable<GameObject> Active() => objects.Where(g => g.activeInHierarchy).ToArray();
@@ -130,7 +138,11 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours().Where(b => b.started)) b.Call("Update");
             Resume(c => c.frame < frameCount && (c.wait is WaitForSeconds ? Time.now >= c.until
                 : c.wait is Coroutine inner ? inner.done : !(c.wait is WaitForEndOfFrame || c.wait is WaitForFixedUpdate)));
-            foreach (MonoBehaviour b in Behaviours().Where(b => b.started)) b.Call("OnGUI");
+            foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
+            {
+                Event.current = new Event { type = type };
+                foreach (MonoBehaviour b in Behaviours().Where(b => b.started)) b.Call("OnGUI");
+            }
             foreach (MonoBehaviour b in Behaviours().Where(b => b.started && b.GetComponent<Camera>() != null)) b.Call("OnPostRender");
             Resume(c => c.wait is WaitForEndOfFrame);
 
@@ -138,7 +150,7 @@ namespace UnityEngine
             {
                 if (o is GameObject g)
                 {
-                    foreach (Transform t in g.transform.Tree()) t.gameObject.destroyed = true;
+                    foreach (Transform t in g.transform.Tree()) Destroyed(t.gameObject);
                     g.transform.SetParent(null);
                 }
                 else if (o is Component c) c.gameObject.components.Remove(c);
