@@ -236,7 +236,7 @@ public class CharacterMovement : MonoBehaviour
                 footStepsActive = true;
                 theAnimator.SetTrigger("Run");
                 // Animation speed grows linearly with runSpeed; the default of 8 gives about 0.96.
-                float animationSpeed = 0.0714285751f * runSpeed + 0.392857134f;
+                float animationSpeed = (1f / 14f) * runSpeed + 5.5f / 14f;
                 theAnimator.speed = animationSpeed;
 
                 if (dof.focalTransform != transform)

@@ -58,7 +58,7 @@ public class InfinityCharacterScript : MonoBehaviour
                 theAnimator.SetTrigger("Run");
                 // Animation speed grows linearly with run speed. At the default 8 it is 8/14 +
                 // 5.5/14 ≈ 0.96, and it reaches 1.0 at 8.5.
-                float animSpeed = 0.071428575f * runSpeed + 0.39285713f;
+                float animSpeed = (1f / 14f) * runSpeed + 5.5f / 14f;
                 theAnimator.speed = animSpeed;
                 // Movement reads this copy, which stays 0 until the first press.
                 runSpeedActive = runSpeed;
